@@ -61,6 +61,10 @@ public class AppEventHandler : MonoBehaviour
 		AlleTro.Bridge.addEventListener("ON_PRODUCT_CONSUMED");
 
 		AlleTro.Bridge.OnProductConsumed += OnProductConsumed;
+		AlleTro.Bridge.OnTransactionComplete += OnTransactionComplete;
+
+		AlleTro.Bridge.addEventListener("ON_BILLING_SETUP_FINISHED");
+		AlleTro.Bridge.OnBillingConnected += OnBillingConnected;
 		
 		DontDestroyOnLoad(this.gameObject);
 	}
@@ -97,6 +101,7 @@ public class AppEventHandler : MonoBehaviour
 		AlleTro.Bridge.addEventListener("PLAYER_DISCONNECTED");
 		AlleTro.Bridge.OnPlayerDisconnected += OnPlayerDisconnected;
 
+		AlleTro.Bridge.addEventListener("GAME_CENTER_LEADERBOARD_SCORE_LOADED");
 		AlleTro.Bridge.OnScoreLoaded += OnScoreLoaded;
 		
 		//If Player is already connected, only execute the GameCenterAuth event, dont init again.
@@ -295,6 +300,11 @@ public class AppEventHandler : MonoBehaviour
 	void OnGameCenterAuth(bool resultIsSucceeded)
 	{
 		SingletonManager.Instance.GameCenterAuth = resultIsSucceeded;
+
+		if (resultIsSucceeded)
+		{
+			AlleTro.Bridge.loadCurrentPlayerScore(LeaderboardId);
+		}
 		
 		if (SingletonManager.Instance.ShouldShowLeaderboard)
 		{

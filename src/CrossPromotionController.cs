@@ -40,7 +40,7 @@ public class CrossPromotionController : MonoBehaviour {
 		ParseInitializeBehaviour pb = new GameObject().AddComponent<ParseInitializeBehaviour>();
 		// Credentials must be chosen before ParseClient.Initialize below, because every query goes
 		// to that account's backend.
-		if (AppEventHandler.account == AppEventHandler.Account.Alletro)
+		if (AppEventHandler.account == AppEventHandler.Account.AlleTro)
 		{
 			pb.applicationID = "PARSE_APPLICATION_ID_1";
 			pb.dotnetKey = "PARSE_DOTNET_KEY_1";

@@ -125,12 +125,6 @@ public class MainMenuManager : MonoBehaviour
 
 		EnableSocialNetworksButtons();
 
-		// Because these flags are set just before DisableUnlockAllButton, its condition always
-		// holds at Start.
-		SingletonManager.Instance.Car01Purchased = 1;
-		SingletonManager.Instance.Car02Purchased = 1;
-		SingletonManager.Instance.Car03Purchased = 1;
-
 		DisableUnlockAllButton();
     }
 
