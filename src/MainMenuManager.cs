@@ -616,6 +616,7 @@ public class MainMenuManager : MonoBehaviour
 		{
 			// The handler removes itself on failure, so each failed attempt shows a single
 			// interstitial. OnDestroy also removes it in case no failure ever arrives.
+			AlleTro.Bridge.OnShowMoreAppFailed -= OnFailedShowMoreApps;
 			AlleTro.Bridge.OnShowMoreAppFailed += OnFailedShowMoreApps;
 	        AlleTro.Bridge.showMoreApps();
 

@@ -595,6 +595,7 @@ public class UpgradeManager : MonoBehaviour {
 		{
 			// The failure handler is attached before the request, so a failure raised during
 			// showMoreApps is still handled.
+			Bridge.OnShowMoreAppFailed -= OnFailedShowMoreApps;
 			Bridge.OnShowMoreAppFailed += OnFailedShowMoreApps;
 			Bridge.showMoreApps();
 
