@@ -976,7 +976,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Downloads http(s) and file addresses for real, in the background; a coroutine that yields it waits until it is done.
+	// Downloads http(s) addresses for real, in the background, and reads file addresses at once; a coroutine that yields it waits until it is done.
 	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient();
@@ -985,7 +985,19 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			Uri uri = new Uri(url);
-			download = uri.IsFile ? Task.Run(() => File.ReadAllBytes(uri.LocalPath)) : client.GetByteArrayAsync(uri);
+			download = uri.IsFile ? Read(uri.LocalPath) : client.GetByteArrayAsync(uri);
+		}
+
+		static Task<byte[]> Read(string path)
+		{
+			try
+			{
+				return Task.FromResult(File.ReadAllBytes(path));
+			}
+			catch (Exception e)
+			{
+				return Task.FromException<byte[]>(e);
+			}
 		}
 
 		public bool isDone
