@@ -110,4 +110,15 @@ public class Game
 		File.AppendAllText(Path.Combine(Data, "PlayerPrefs.txt"), key + "\tint\t" + value + "\n");
 		return this;
 	}
+
+	public static int Count(string text, string part)
+	{
+		return text.Split(part).Length - 1;
+	}
+
+	// The output split at each `screen`, which begins with the kept AudioManager: [0] is what came before the first.
+	public static string[] Screens(string output)
+	{
+		return output.Split("\nAudioManager\n");
+	}
 }

@@ -7,17 +7,6 @@ public class MenuTests
 {
 	const string Menu = "tap MainMenuManager ";
 
-	static int Count(string text, string part)
-	{
-		return text.Split(part).Length - 1;
-	}
-
-	// Each `screen` starts with the kept AudioManager: [0] is what came before the first one.
-	static string[] Screens(string output)
-	{
-		return output.Split("\nAudioManager\n");
-	}
-
 	// How far Camera.main is from a truck's camera position.
 	static Action Gap(Game game, int truck, List<float> gaps)
 	{
@@ -39,8 +28,8 @@ public class MenuTests
 		string output = game.Run("frames 300", Gap(game, 0, gaps), previous + next + "frames 120", Gap(game, 3, gaps), "screen",
 			next + previous + "frames 120", Gap(game, 0, gaps), next + previous + "frames 120", Gap(game, 1, gaps), previous + next + "frames 120", Gap(game, 0, gaps));
 		Assert.All(gaps, gap => Assert.True(gap <= 0.1f, "camera " + gap + " away"));
-		Assert.Contains("    Power2\n", Screens(output)[1]);
-		Assert.Equal(4, Count(output, "Audio: play yaw"));
+		Assert.Contains("    Power2\n", Game.Screens(output)[1]);
+		Assert.Equal(4, Game.Count(output, "Audio: play yaw"));
 		string engines = string.Join(" ", output.Split('\n').Where(l => l.StartsWith("Audio: play engine")).Select(l => l.Substring(12)));
 		Assert.Equal("engine0 engine3 engine0 engine1 engine0", engines);
 	}
@@ -62,7 +51,7 @@ public class MenuTests
 	public void OptionsSwitchPanelsAndTheSoundChoiceIsSavedForTheNextStart()
 	{
 		Game game = new Game();
-		string[] screens = Screens(game.Run(Menu + "EnableOptions_Button", "screen", Menu + "SwitchSound", "screen", Menu + "EnableMainMenu_Button", "screen"));
+		string[] screens = Game.Screens(game.Run(Menu + "EnableOptions_Button", "screen", Menu + "SwitchSound", "screen", Menu + "EnableMainMenu_Button", "screen"));
 		Assert.Contains("  optionsMenuRoot\n    soundOn\n    homeButton\n", screens[1]);
 		Assert.DoesNotContain("mainMenuRoot", screens[1]);
 		Assert.DoesNotContain("topBarRoot", screens[1]);
@@ -71,8 +60,8 @@ public class MenuTests
 		Assert.DoesNotContain("optionsMenuRoot", screens[3]);
 		string next = game.Run(Menu + "NextCar", Menu + "EnableOptions_Button", "screen", Menu + "SwitchSound");
 		Assert.Contains("Audio: play yaw (muted)", next);
-		Assert.Contains("    soundOff\n", Screens(next)[1]);
-		Assert.Equal(1, Count(next, "Audio: play music"));
+		Assert.Contains("    soundOff\n", Game.Screens(next)[1]);
+		Assert.Equal(1, Game.Count(next, "Audio: play music"));
 		Assert.True(next.IndexOf("Audio: play music") > next.IndexOf("soundOff"));
 	}
 
@@ -85,8 +74,8 @@ public class MenuTests
 		Assert.Contains("OpenURL: https://www.facebook.com/truckstudiogames", output);
 		Assert.Contains("OpenURL: https://twitter.com/truckstudiogames", output);
 		Assert.Contains("OpenURL: https://plus.google.com/", output);
-		string next = Screens(game.Run("screen"))[1];
-		foreach (string screen in new[] { Screens(output)[1], next })
+		string next = Game.Screens(game.Run("screen"))[1];
+		foreach (string screen in new[] { Game.Screens(output)[1], next })
 		{
 			Assert.Contains("coinsLabelAndroid \"400\"", screen);
 			Assert.DoesNotContain("facebookButton", screen);
@@ -102,7 +91,7 @@ public class MenuTests
 		string output = new Game().Save("PlayerConnectionAttemps", 3).Run(Menu + "ShowLeaderboards", "answer no", "frames 5", Menu + "ShowLeaderboards", "answer yes", "frames 5");
 		Assert.DoesNotContain("Leaderboard: show YOUR_LEADERBOARD_ID", output);
 		Assert.Contains("Dialog answered: No\nDialog: Leaderboard | You are not logged in", output);
-		Assert.Equal(1, Count(output, "Google Play: connect\n"));
+		Assert.Equal(1, Game.Count(output, "Google Play: connect\n"));
 		Assert.True(output.IndexOf("Dialog answered: Yes") < output.IndexOf("Google Play: connect\n"));
 		Assert.True(output.IndexOf("Google Play: player connected") < output.IndexOf("Leaderboard: show all"));
 	}
@@ -112,7 +101,7 @@ public class MenuTests
 	{
 		string output = new Game().Run(Menu + "RateUs", Menu + "Restore", Menu + "SendFeedback", "network off", Menu + "RateUs");
 		Assert.Contains("Rate: prompt shown\nMail: to support@truckstudio.example | Stunt Monster Truck Racing feedback! v1.2.0 (Android) | \n", output);
-		Assert.Equal(1, Count(output, "Rate: prompt shown"));
+		Assert.Equal(1, Game.Count(output, "Rate: prompt shown"));
 	}
 
 	[Fact]
@@ -120,11 +109,11 @@ public class MenuTests
 	{
 		Game game = new Game().Save("Badge", 3);
 		string output = game.Run("screen", Menu + "ShowMoreGames", "screen", "network off", Menu + "ShowMoreGames", "frames 3", Menu + "ShowMoreGames", "frames 3");
-		Assert.Contains("MoreGamesBadgeLabel \"3\"\n    MoreGamesBadgeSprite\n", Screens(output)[1]);
+		Assert.Contains("MoreGamesBadgeLabel \"3\"\n    MoreGamesBadgeSprite\n", Game.Screens(output)[1]);
 		Assert.Contains("More apps: shown at Default", output);
-		Assert.DoesNotContain("MoreGamesBadge", Screens(output)[2]);
-		Assert.Equal(2, Count(output, "More apps: fetch failed"));
-		Assert.Equal(2, Count(output, "Ad show: interstitial main-menu"));
+		Assert.DoesNotContain("MoreGamesBadge", Game.Screens(output)[2]);
+		Assert.Equal(2, Game.Count(output, "More apps: fetch failed"));
+		Assert.Equal(2, Game.Count(output, "Ad show: interstitial main-menu"));
 		Assert.DoesNotContain("MoreGamesBadge", game.Run("screen"));
 	}
 

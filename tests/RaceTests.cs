@@ -21,7 +21,7 @@ public class RaceTests
 			"screen");
 		string sounds = string.Join(" ", output.Split('\n').Where(l => l == "Audio: play hit" || l == "Audio: play explosion").Select(l => l.Substring(12)));
 		Assert.Equal("hit hit explosion hit hit hit hit hit explosion", sounds);
-		string[] screens = output.Split("\nAudioManager\n");
+		string[] screens = Game.Screens(output);
 		Assert.Contains("\n  continueGameRoot\n", screens[1]);
 		Assert.DoesNotContain("continueGameRoot", screens[2]);
 		Assert.Contains("\n  scoreMenuRoot\n", screens[3]);
@@ -39,7 +39,7 @@ public class RaceTests
 			() => Assert.Equal("(40.0, 0.0, 0.0)", game.Get(Find(game, "BackModule", "BackModule"), "FinalKnotPos").ToString()),
 			() => Assert.Equal("None", game.Get(Find(game, "Light", "UnityEngine.Light"), "shadows").ToString()),
 			"move BackVehicle -90.6 0 0", "frames 1", "screen", "move BackVehicle -90.5 0 0", "frames 1");
-		string[] screens = output.Split("\nAudioManager\n");
+		string[] screens = Game.Screens(output);
 		Assert.Contains("\n(-90.0, 0.0, 0.0)\n", screens[0]);
 		Assert.DoesNotContain("(20.0", screens[0]);
 		Assert.Contains("\n(20.0, 0.0, 0.0)\n", screens[1]);

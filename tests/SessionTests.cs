@@ -4,17 +4,6 @@ using Xunit;
 
 public class SessionTests
 {
-	static int Count(string text, string part)
-	{
-		return text.Split(part).Length - 1;
-	}
-
-	// The parts of the output split at each `screen` (its first root object).
-	static string[] Screens(string output)
-	{
-		return output.Split("\nAudioManager\n");
-	}
-
 	[Fact]
 	public void PauseSavesDataAndSchedulesSevenNotificationsResumeCancelsThemAndARaceShowsThePauseMenu()
 	{
@@ -26,7 +15,7 @@ public class SessionTests
 			"pause",
 			() => Assert.Contains("IsSoundEnabled\tint\t0", File.ReadAllText(prefs)),
 			"resume");
-		Assert.Equal(7, Count(output, "\nNotification "));
+		Assert.Equal(7, Game.Count(output, "\nNotification "));
 		Assert.Contains("Notification 1 in 172800s: Rumble Racing | This is crazy! What is going on?", output);
 		Assert.Contains("Notification 7 in 5184000s: Rumble Racing | OMG?! Someone just beat your high score!", output);
 		Assert.True(output.LastIndexOf("Notifications: cancel all") > output.IndexOf("Notification 7 in"));
@@ -43,22 +32,22 @@ public class SessionTests
 	public void BackKeyAsksToQuitNoStaysYesSchedulesTheNotificationsAndQuits()
 	{
 		string output = new Game().Run("key Escape", "answer no", "key Escape", "answer yes", "screen");
-		Assert.Equal(2, Count(output, "Dialog: Quit | Are you sure you want to quit app? | Yes / No"));
+		Assert.Equal(2, Game.Count(output, "Dialog: Quit | Are you sure you want to quit app? | Yes / No"));
 		string no = output.Substring(output.IndexOf("Dialog answered: No"));
 		Assert.DoesNotContain("Notification ", no.Substring(0, no.IndexOf("Dialog: Quit")));
 		string yes = output.Substring(output.IndexOf("Dialog answered: Yes"));
-		Assert.Equal(7, Count(yes, "\nNotification "));
+		Assert.Equal(7, Game.Count(yes, "\nNotification "));
 		Assert.DoesNotContain("MainMenuManager", yes);
 	}
 
 	[Fact]
 	public void MenuInterstitialEvery45SecondsOnlyOnTheMainMenuPanel()
 	{
-		string[] screens = Screens(new Game().Run("frames 2680", "screen", "frames 20", "screen",
+		string[] screens = Game.Screens(new Game().Run("frames 2680", "screen", "frames 20", "screen",
 			"tap MainMenuManager EnableOptions_Button", "frames 2800", "screen"));
-		Assert.Equal(1, Count(screens[0], "Ad show: interstitial main-menu"));
-		Assert.Equal(1, Count(screens[1], "Ad show: interstitial main-menu"));
-		Assert.Equal(0, Count(screens[2], "Ad show: interstitial main-menu"));
+		Assert.Equal(1, Game.Count(screens[0], "Ad show: interstitial main-menu"));
+		Assert.Equal(1, Game.Count(screens[1], "Ad show: interstitial main-menu"));
+		Assert.Equal(0, Game.Count(screens[2], "Ad show: interstitial main-menu"));
 	}
 
 	[Fact]
@@ -67,7 +56,7 @@ public class SessionTests
 		Game game = new Game();
 		string output = game.Run("screen", "tap CrossPromotion OnClickCrossPromotionTop");
 		Assert.Contains("\n  crossPromotion\n", output);
-		Assert.Equal(3, Count(output, "[icon]"));
+		Assert.Equal(3, Game.Count(output, "[icon]"));
 		Assert.Contains("OpenURL: market://details?id=com.example.one", output);
 		string prefs = File.ReadAllText(Path.Combine(game.Data, "PlayerPrefs.txt"));
 		string[] names = { "One", "Two", "Three" };
@@ -82,7 +71,7 @@ public class SessionTests
 		game.ParseData = Path.Combine(game.Data, "missing");
 		output = game.Run("screen", "tap CrossPromotion OnClickCrossPromotionTop");
 		Assert.Contains("\n  crossPromotion\n", output);
-		Assert.Equal(3, Count(output, "[icon]"));
+		Assert.Equal(3, Game.Count(output, "[icon]"));
 		Assert.Contains("OpenURL: market://details?id=com.example.one", output);
 	}
 

@@ -11,11 +11,6 @@ public class StoreTests
 		return action;
 	}
 
-	static int Count(string text, string part)
-	{
-		return text.Split(part).Length - 1;
-	}
-
 	[Fact]
 	public void CoinShopShowsPacksAndEveryPurchaseFailsWithTheStoreMessage()
 	{
@@ -24,7 +19,7 @@ public class StoreTests
 		Assert.Contains("shopMenuRoot\n    Pack00 \"BUY\"\n    Pack01 \"1000\"\n    Pack10 \"BUY\"\n    Pack11 \"5000\"\n    Pack20 \"BUY\"\n    Pack21 \"12000\"", output);
 		foreach (string sku in new[] { "stackofcoins", "pileofcoins", "vaultofcoins", "doublecoins" })
 			Assert.Contains("Billing: purchase com.rumbleracing." + sku + " answered 4\nMessage: Purchase Failed | " + Error, output);
-		Assert.Equal(2, Count(output, "coinsLabelAndroid \"0\""));
+		Assert.Equal(2, Game.Count(output, "coinsLabelAndroid \"0\""));
 		Assert.DoesNotContain("Audio: play purchase", output);
 	}
 
@@ -114,8 +109,8 @@ public class StoreTests
 		}), "frames 1");
 		const string failed = "Message: Purchase Failed | ";
 		Assert.Contains(failed + "In App Purchases are not enabled on this device. | Ok\n" + failed + "There is a purchase of this product in progress.", output);
-		Assert.Equal(6, Count(output, failed));
-		Assert.Equal(4, Count(output, Error));
+		Assert.Equal(6, Game.Count(output, failed));
+		Assert.Equal(4, Game.Count(output, Error));
 	}
 
 	[Fact]
@@ -126,7 +121,7 @@ public class StoreTests
 			"tap MainMenuManager ShowLeaderboards", "answer yes", "frames 3");
 		string output = signIn(500);
 		Assert.Contains("Score: 500\n", output);
-		Assert.Equal(1, Count(output, "Leaderboard: submit"));
+		Assert.Equal(1, Game.Count(output, "Leaderboard: submit"));
 		game.Save("GameCenterAuth", 0).Save("PlayerConnectionAttemps", 3);
 		output = signIn(300);
 		Assert.Contains("Score: 300\n", output);
