@@ -1,6 +1,6 @@
 // The start: does the Unity player's part on the stand-in engine. It sets up the build's scenes in code (objects, names and
-// inspector values the scripts read; art, clips and icons are blank placeholders), loads scene 0, runs frames, then reads
-// typed commands from standard input, one a line, and runs one frame after each.
+// inspector values the scripts read; art, clips and icons are blank placeholders), loads scene 0, runs frames, shows the
+// screen, then reads typed commands from standard input, one a line, and runs one frame after each.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,6 +18,7 @@ public static class Program
 		Player.Start();
 		for (int i = 0; i < 10; i++)
 			Player.Frame();
+		Run(new[] { "screen" });
 		string line;
 		while (Player.Running && (line = Console.ReadLine()) != null)
 		{

@@ -116,9 +116,10 @@ public class Game
 		return text.Split(part).Length - 1;
 	}
 
-	// The output split at each `screen`, which begins with the kept AudioManager: [0] is what came before the first.
+	// The output split at each `screen`, which begins with the kept AudioManager, after the one the start shows:
+	// [0] is what came before the first typed `screen`.
 	public static string[] Screens(string output)
 	{
-		return output.Split("\nAudioManager\n");
+		return output.Split("\nAudioManager\n").Skip(1).ToArray();
 	}
 }

@@ -54,7 +54,7 @@ public class SessionTests
 	public void CrossPromotionShowsSavesAndLinksTheShownRowsInOrderAndTheirSavedIconsWithinTheInterval()
 	{
 		Game game = new Game();
-		string output = game.Run("screen", "tap CrossPromotion OnClickCrossPromotionTop");
+		string output = game.Run("tap CrossPromotion OnClickCrossPromotionTop");
 		Assert.Contains("\n  crossPromotion\n", output);
 		Assert.Equal(3, Game.Count(output, "[icon]"));
 		Assert.Contains("OpenURL: market://details?id=com.example.one", output);
@@ -69,7 +69,7 @@ public class SessionTests
 		}
 
 		game.ParseData = Path.Combine(game.Data, "missing");
-		output = game.Run("screen", "tap CrossPromotion OnClickCrossPromotionTop");
+		output = game.Run("tap CrossPromotion OnClickCrossPromotionTop");
 		Assert.Contains("\n  crossPromotion\n", output);
 		Assert.Equal(3, Game.Count(output, "[icon]"));
 		Assert.Contains("OpenURL: market://details?id=com.example.one", output);
@@ -80,7 +80,7 @@ public class SessionTests
 	{
 		Game game = new Game();
 		game.ParseData = Path.Combine(game.Data, "missing");
-		string output = game.Run("screen");
+		string output = game.Run();
 		Assert.Contains("\n  crossPromotion (off)\n", output);
 		Assert.DoesNotContain("[icon]", output);
 		Assert.False(File.Exists(Path.Combine(game.Data, "iconTop.png")));

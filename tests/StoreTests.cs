@@ -19,7 +19,7 @@ public class StoreTests
 		Assert.Contains("shopMenuRoot\n    Pack00 \"BUY\"\n    Pack01 \"1000\"\n    Pack10 \"BUY\"\n    Pack11 \"5000\"\n    Pack20 \"BUY\"\n    Pack21 \"12000\"", output);
 		foreach (string sku in new[] { "stackofcoins", "pileofcoins", "vaultofcoins", "doublecoins" })
 			Assert.Contains("Billing: purchase com.rumbleracing." + sku + " answered 4\nMessage: Purchase Failed | " + Error, output);
-		Assert.Equal(2, Game.Count(output, "coinsLabelAndroid \"0\""));
+		Assert.Equal(3, Game.Count(output, "coinsLabelAndroid \"0\""));
 		Assert.DoesNotContain("Audio: play purchase", output);
 	}
 
