@@ -361,7 +361,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
 				if (b.update != null && b.started && Live(b))
-					b.update.Invoke(b, null);
+					Invoke(b.update, b, null);
 			}
 			foreach (Pending p in invokes.ToArray())
 			{
@@ -533,16 +533,22 @@ namespace UnityEngine
 				return false;
 			if (args.Length == 1 && args[0] is string && m.GetParameters()[0].ParameterType != typeof(string))
 				args = new object[] { Convert.ChangeType(args[0], m.GetParameters()[0].ParameterType) };
+			result = Invoke(m, target, args);
+			return true;
+		}
+
+		// As in the player, an exception in a script is printed and the frame goes on.
+		static object Invoke(MethodInfo m, object target, object[] args)
+		{
 			try
 			{
-				result = m.Invoke(target, args);
+				return m.Invoke(target, args);
 			}
 			catch (TargetInvocationException e)
 			{
-				Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + target.GetType().Name + "." + name);
-				throw e.InnerException;
+				Console.WriteLine(e.InnerException.GetType().Name + ": " + e.InnerException.Message + " in " + target.GetType().Name + "." + m.Name);
+				return null;
 			}
-			return true;
 		}
 	}
 
