@@ -79,12 +79,18 @@ internal class NativeQueue : MonoBehaviour
 
 	public static void Later(Action answer)
 	{
-		if (_instance == null)
+		Kept(ref _instance).queued.Add(answer);
+	}
+
+	// A plug-in object made on first use, on its own object kept across scenes.
+	public static T Kept<T>(ref T instance) where T : MonoBehaviour
+	{
+		if (instance == null)
 		{
-			_instance = new GameObject("NativeQueue").AddComponent<NativeQueue>();
-			DontDestroyOnLoad(_instance.gameObject);
+			instance = new GameObject(typeof(T).Name).AddComponent<T>();
+			DontDestroyOnLoad(instance.gameObject);
 		}
-		_instance.queued.Add(answer);
+		return instance;
 	}
 
 	void Update()
@@ -110,15 +116,7 @@ public class GooglePlayConnection : EventDispatcher
 
 	public static GooglePlayConnection instance
 	{
-		get
-		{
-			if (_instance == null)
-			{
-				_instance = new GameObject("GooglePlayConnection").AddComponent<GooglePlayConnection>();
-				DontDestroyOnLoad(_instance.gameObject);
-			}
-			return _instance;
-		}
+		get { return NativeQueue.Kept(ref _instance); }
 	}
 
 	public void connect()
@@ -190,15 +188,7 @@ public class GooglePlayManager : EventDispatcher
 
 	public static GooglePlayManager instance
 	{
-		get
-		{
-			if (_instance == null)
-			{
-				_instance = new GameObject("GooglePlayManager").AddComponent<GooglePlayManager>();
-				DontDestroyOnLoad(_instance.gameObject);
-			}
-			return _instance;
-		}
+		get { return NativeQueue.Kept(ref _instance); }
 	}
 
 	public void SubmitScoreById(string leaderboardId, long score)
@@ -300,15 +290,7 @@ public class AndroidInAppPurchaseManager : EventDispatcher
 
 	public static AndroidInAppPurchaseManager instance
 	{
-		get
-		{
-			if (_instance == null)
-			{
-				_instance = new GameObject("AndroidInAppPurchaseManager").AddComponent<AndroidInAppPurchaseManager>();
-				DontDestroyOnLoad(_instance.gameObject);
-			}
-			return _instance;
-		}
+		get { return NativeQueue.Kept(ref _instance); }
 	}
 
 	void Answer(string request, string eventName, BillingResult result, Action before = null)
