@@ -12,12 +12,10 @@ namespace UnionAssets.FLE
 
 	public class CEvent
 	{
-		public string name;
 		public object data;
 
-		public CEvent(string name, object data)
+		public CEvent(object data)
 		{
-			this.name = name;
 			this.data = data;
 		}
 	}
@@ -55,7 +53,7 @@ namespace UnionAssets.FLE
 
 		public void dispatch(string eventName, object data = null)
 		{
-			CEvent e = new CEvent(eventName, data);
+			CEvent e = new CEvent(data);
 			// A copy: handlers remove themselves while being called.
 			foreach (KeyValuePair<string, Delegate> l in listeners.ToArray())
 			{
@@ -148,15 +146,12 @@ public class GooglePlayConnection : EventDispatcher
 
 public enum GPBoardTimeSpan
 {
-	ALL_TIME,
-	WEEK,
-	TODAY
+	ALL_TIME
 }
 
 public enum GPCollectionType
 {
-	GLOBAL,
-	FRIENDS
+	GLOBAL
 }
 
 public class GooglePlayResult
@@ -171,7 +166,6 @@ public class GPScore
 
 public class GPLeaderBoard
 {
-	public string id;
 	public GPScore playerScore;
 
 	// Only this run's best score is known, the same for every span and collection.
@@ -215,7 +209,7 @@ public class GooglePlayManager : EventDispatcher
 		long score;
 		if (!best.TryGetValue(leaderboardId, out score))
 			return null;
-		return new GPLeaderBoard { id = leaderboardId, playerScore = new GPScore { score = score } };
+		return new GPLeaderBoard { playerScore = new GPScore { score = score } };
 	}
 
 	public void ShowLeaderBoardById(string leaderboardId)

@@ -39,21 +39,6 @@ namespace UnityEngine
 			go.kept = true;
 		}
 
-		public static void Destroy(Object target)
-		{
-			GameObject go = target as GameObject;
-			if (go != null)
-			{
-				Player.Destroy(go);
-			}
-			else if (target)
-			{
-				Component c = (Component)target;
-				c.destroyed = true;
-				c.gameObject.components.Remove(c);
-			}
-		}
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			T[] found = FindObjectsOfType<T>();
@@ -325,16 +310,6 @@ namespace UnityEngine
 		static bool quitRequested;
 
 		public static bool Running { get; private set; }
-
-		public static int SceneCount
-		{
-			get { return scenes.Count; }
-		}
-
-		public static string SceneName(int index)
-		{
-			return scenes[index].Key;
-		}
 
 		public static void AddScene(string name, Action build)
 		{
@@ -852,11 +827,6 @@ namespace UnityEngine
 			Values[key] = value;
 		}
 
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
 		public static void Save()
 		{
 			List<string> lines = new List<string>();
@@ -889,7 +859,6 @@ namespace UnityEngine
 	public enum LightShadows
 	{
 		None,
-		Hard,
 		Soft
 	}
 
@@ -912,20 +881,11 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool mute;
-		public float volume = 1;
-
-		public bool isPlaying { get; private set; }
 
 		// No device plays it: the play is printed, with the mute state.
 		public void Play()
 		{
-			isPlaying = clip != null;
 			Console.WriteLine("Audio: play " + (clip != null ? clip.name : "nothing") + (mute ? " (muted)" : ""));
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
 		}
 	}
 
@@ -946,13 +906,11 @@ namespace UnityEngine
 
 	public enum TextureFormat
 	{
-		RGB24,
-		ARGB32
+		RGB24
 	}
 
 	public class Texture : Object
 	{
-		public int width, height;
 	}
 
 	// Holds the image's bytes; nothing decodes or draws them.
@@ -962,11 +920,9 @@ namespace UnityEngine
 
 		public Texture2D(int width, int height)
 		{
-			this.width = width;
-			this.height = height;
 		}
 
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height)
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
 		}
 
