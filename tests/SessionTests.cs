@@ -8,7 +8,6 @@ public class SessionTests
 	public void PauseSavesDataAndSchedulesSevenNotificationsResumeCancelsThemAndARaceShowsThePauseMenu()
 	{
 		Game game = new Game();
-		game.ParseData = Path.Combine(game.Data, "missing");
 		string prefs = Path.Combine(game.Data, "PlayerPrefs.txt");
 		string output = game.Run("tap MainMenuManager SwitchSound",
 			() => Assert.DoesNotContain("IsSoundEnabled\tint\t0", File.ReadAllText(prefs)),
