@@ -103,7 +103,7 @@ public static class Program
 		return float.Parse(text, CultureInfo.InvariantCulture);
 	}
 
-	// One line an active object: its name, a label's text, a widget or button that is off, a texture that is set.
+	// One line an active object: its name, a label's text, a widget or button that is off or can't be pressed, a texture that is set.
 	static void Print(Transform t, string indent)
 	{
 		if (!t.gameObject.activeSelf)
@@ -114,7 +114,8 @@ public static class Program
 			line += " \"" + label.text + "\"";
 		UIWidget widget = t.GetComponent<UIWidget>();
 		UIButtonColor button = t.GetComponent<UIButtonColor>();
-		if ((widget && !widget.enabled) || (button && !button.enabled))
+		Collider collider = t.GetComponent<Collider>();
+		if ((widget && !widget.enabled) || (button && (!button.enabled || button.state == UIButtonColor.State.Disabled)) || (collider && !collider.enabled))
 			line += " (off)";
 		UITexture texture = t.GetComponent<UITexture>();
 		if (texture && texture.mainTexture)

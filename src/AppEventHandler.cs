@@ -66,6 +66,9 @@ public class AppEventHandler : MonoBehaviour
 		AlleTro.Bridge.addEventListener("ON_BILLING_SETUP_FINISHED");
 		AlleTro.Bridge.OnBillingConnected += OnBillingConnected;
 		
+		AlleTro.Bridge.OnShowMoreAppFailed += OnMoreAppsClosed;
+		AlleTro.Bridge.OnProductViewDismissed += OnMoreAppsClosed;
+
 		DontDestroyOnLoad(this.gameObject);
 	}
 	
@@ -232,6 +235,14 @@ public class AppEventHandler : MonoBehaviour
 		{
 			SingletonManager.Instance.ShowingMoreGames = false;
 		}
+	}
+	
+	// The more-apps page of Bridge.showMoreApps was closed or failed: the menu interstitial counts again from zero.
+	void OnMoreAppsClosed()
+	{
+		SingletonManager.Instance.ShowingMoreGames = false;
+		
+		totalTime = 0f;
 	}
 	
 	void badgeCountRequestSucceededEvent(int badgeCount)

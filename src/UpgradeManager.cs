@@ -48,6 +48,11 @@ public class UpgradeManager : MonoBehaviour {
 
 
 
+	void OnDestroy()
+	{
+		Bridge.OnShowMoreAppFailed -= OnFailedShowMoreApps;
+	}
+
     private void Start()
     {
 		// Registers this instance before the screen is built, so code holding the singleton can

@@ -1,7 +1,9 @@
 // Stand-in for the Android native plug-in (events, Google Play sign-in and leaderboards, billing, popups, notifications, sharing):
-// no device behind it; requests print, answers come on a later frame. The store lists no product and owns nothing.
+// no device behind it; requests print, answers come on a later frame. The store lists no product and owns nothing. The
+// leaderboard server's scores are kept in Leaderboard.txt beside the saved data.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using UnionAssets.FLE;
 
@@ -168,7 +170,7 @@ public class GPLeaderBoard
 {
 	public GPScore playerScore;
 
-	// Only this run's best score is known, the same for every span and collection.
+	// Only the player's best score is known, the same for every span and collection.
 	public GPScore GetCurrentPlayerScore(GPBoardTimeSpan span, GPCollectionType collection)
 	{
 		return playerScore;
@@ -178,19 +180,44 @@ public class GPLeaderBoard
 public class GooglePlayManager : EventDispatcher
 {
 	static GooglePlayManager _instance;
-	readonly Dictionary<string, long> best = new Dictionary<string, long>();
 
 	public static GooglePlayManager instance
 	{
 		get { return NativeQueue.Kept(ref _instance); }
 	}
 
+	// The server's best score of each leaderboard: a "leaderboard id<TAB>score" line each, kept across runs.
+	static string BoardFile
+	{
+		get { return Path.Combine(Application.persistentDataPath, "Leaderboard.txt"); }
+	}
+
+	static Dictionary<string, long> Board()
+	{
+		Dictionary<string, long> best = new Dictionary<string, long>();
+		if (File.Exists(BoardFile))
+		{
+			foreach (string line in File.ReadAllLines(BoardFile))
+			{
+				string[] part = line.Split('\t');
+				best[part[0]] = long.Parse(part[1]);
+			}
+		}
+		return best;
+	}
+
 	public void SubmitScoreById(string leaderboardId, long score)
 	{
 		Debug.Log("Leaderboard: submit " + score + " to " + leaderboardId);
+		Dictionary<string, long> best = Board();
 		long old;
-		if (!best.TryGetValue(leaderboardId, out old) || score > old)
-			best[leaderboardId] = score;
+		if (best.TryGetValue(leaderboardId, out old) && score <= old)
+			return;
+		best[leaderboardId] = score;
+		List<string> lines = new List<string>();
+		foreach (KeyValuePair<string, long> board in best)
+			lines.Add(board.Key + "\t" + board.Value);
+		File.WriteAllLines(BoardFile, lines);
 	}
 
 	public void LoadPlayerCenteredScores(string leaderboardId, GPBoardTimeSpan span, GPCollectionType collection, int maxResults)
@@ -207,7 +234,7 @@ public class GooglePlayManager : EventDispatcher
 	public GPLeaderBoard GetLeaderBoard(string leaderboardId)
 	{
 		long score;
-		if (!best.TryGetValue(leaderboardId, out score))
+		if (!Board().TryGetValue(leaderboardId, out score))
 			return null;
 		return new GPLeaderBoard { playerScore = new GPScore { score = score } };
 	}
@@ -396,7 +423,7 @@ public enum AndroidDialogResult
 	NO
 }
 
-// A native popup waits until the start answers it (Answer answers the oldest open one).
+// A native popup, or a rewarded video (Heyzap.cs), waits until the start answers it (Answer answers the oldest open one).
 public abstract class AndroidPopUpBase
 {
 	static readonly List<AndroidPopUpBase> open = new List<AndroidPopUpBase>();

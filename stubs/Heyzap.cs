@@ -1,5 +1,6 @@
-// Stand-in for the Heyzap ad mediation and the Chartboost more-apps page: nothing is shown; each ad shows at once and
-// is closed on a later frame (an incentivized ad is watched to the end); more apps fail on a later frame when offline.
+// Stand-in for the Heyzap ad mediation and the Chartboost more-apps page: nothing is shown. Offline, an ad fails and more
+// apps fail on a later frame. Online, an ad shows at once and is closed on a later frame, but an incentivized ad stays open
+// until the start answers it (yes: watched to the end, no: closed before); the more-apps page is closed on a later frame.
 using UnityEngine;
 
 namespace Heyzap
@@ -17,6 +18,7 @@ namespace Heyzap
 		{
 			public const string CHARTBOOST_MOREAPPS_CLICK_FAILED = "moreapps_click_failed";
 			public const string CHARTBOOST_MOREAPPS_FETCH_FAILED = "moreapps_fetch_failed";
+			public const string CHARTBOOST_MOREAPPS_DISMISS = "moreapps_dismiss";
 		}
 
 		internal static NetworkCallbackListener networkListener;
@@ -49,7 +51,7 @@ namespace Heyzap
 			this.incentivized = incentivized;
 		}
 
-		void Tell(string state, string tag)
+		internal void Tell(string state, string tag)
 		{
 			Debug.Log("Ad " + state + ": " + kind + " " + tag);
 			if (listener != null)
@@ -58,18 +60,39 @@ namespace Heyzap
 
 		internal void Show(string tag)
 		{
-			Tell("show", tag);
-			NativeQueue.Later(() =>
+			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
-				if (incentivized)
-					Tell("incentivized_result_complete", tag);
-				Tell("hide", tag);
-			});
+				NativeQueue.Later(() => Tell("failed", tag));
+				return;
+			}
+			Tell("show", tag);
+			if (incentivized)
+				RewardedVideo.Create(this, tag);
+			else
+				NativeQueue.Later(() => Tell("hide", tag));
 		}
 
 		internal void Fetch(string tag)
 		{
 			Debug.Log("Ad fetch: " + kind + " " + tag);
+		}
+	}
+
+	// An incentivized ad on the screen, answered like a native dialog.
+	internal class RewardedVideo : AndroidPopUpBase
+	{
+		HZAd ad;
+		string tag;
+
+		internal static void Create(HZAd ad, string tag)
+		{
+			new RewardedVideo { ad = ad, tag = tag }.Open("Video", tag, "watched to the end?", "yes / no");
+		}
+
+		protected override void OnAnswer(bool yes)
+		{
+			ad.Tell(yes ? "incentivized_result_complete" : "incentivized_result_incomplete", tag);
+			ad.Tell("hide", tag);
 		}
 	}
 
@@ -128,6 +151,12 @@ namespace ChartboostSDK
 			if (Application.internetReachability != NetworkReachability.NotReachable)
 			{
 				Debug.Log("More apps: shown at " + location);
+				NativeQueue.Later(() =>
+				{
+					Debug.Log("More apps: closed");
+					if (HeyzapAds.networkListener != null)
+						HeyzapAds.networkListener("chartboost", HeyzapAds.NetworkCallback.CHARTBOOST_MOREAPPS_DISMISS);
+				});
 				return;
 			}
 			Debug.Log("More apps: requested at " + location);

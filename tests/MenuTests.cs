@@ -113,8 +113,22 @@ public class MenuTests
 		Assert.Contains("More apps: shown at Default", output);
 		Assert.DoesNotContain("MoreGamesBadge", Game.Screens(output)[2]);
 		Assert.Equal(2, Game.Count(output, "More apps: fetch failed"));
-		Assert.Equal(2, Game.Count(output, "Ad show: interstitial main-menu"));
+		Assert.Equal(2, Game.Count(output, "Ad failed: interstitial main-menu"));
 		Assert.DoesNotContain("MoreGamesBadge", game.Run("screen"));
+	}
+
+	[Fact]
+	public void AClosedOrFailedMoreGamesPageRestartsTheMenuInterstitialAndTheUpgradeScreenLeavesNoFailureHandler()
+	{
+		string[] screens = Game.Screens(new Game().Save("IsFirstTimePlaying", 0).Run("frames 400", Menu + "ShowMoreGames", "frames 2680", "screen", "frames 20", "screen",
+			Menu + "LoadSelectLevelMenu", "frames 1", "tap UpgradeManager LoadMultiplayerLevel", "frames 3", "tap UpgradeManager LoadPreviousScene", "frames 1",
+			"network off", Menu + "ShowMoreGames", "frames 3", "screen", "frames 2680", "screen", "frames 20", "screen"));
+		Assert.Equal(1, Game.Count(screens[0], "Ad show: interstitial main-menu"));
+		Assert.Equal(1, Game.Count(screens[1], "Ad show: interstitial main-menu"));
+		Assert.Contains("More apps: closed", screens[2]);
+		Assert.Equal(1, Game.Count(screens[2], "interstitial main-menu"));
+		Assert.Equal(0, Game.Count(screens[3], "interstitial main-menu"));
+		Assert.Equal(1, Game.Count(screens[4], "Ad failed: interstitial main-menu"));
 	}
 
 	// The unlock-all button's state, collider and label red.
@@ -133,10 +147,11 @@ public class MenuTests
 	{
 		List<string> seen = new List<string>();
 		Game owned = new Game().Save("Car01Purchased", 1).Save("Car02Purchased", 1).Save("Car03Purchased", 1);
-		owned.Run(Unlock(owned, seen));
+		Assert.Contains("    unlockAllButton (off)\n", owned.Run(Unlock(owned, seen)));
 		Game game = new Game();
 		string output = game.Run(Unlock(game, seen), Menu + "UnlockAllCars");
 		Assert.Equal(new[] { "Disabled False 0.5", "Normal True 1" }, seen);
+		Assert.Contains("    unlockAllButton\n", output);
 		Assert.Contains("Billing: purchase com.rumbleracing.unlockall", output);
 	}
 }

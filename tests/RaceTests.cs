@@ -10,15 +10,13 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void HitsCostTheClampedRoundedSpeedARoofHitDestroysTheCarAndTheContinueVideoReloadsOrEnds()
+	public void HitsCostTheClampedRoundedSpeedARoofHitDestroysTheCarAndTheContinueVideoWatchedReloadsClosedEnds()
 	{
 		Game game = new Game();
 		string output = game.Run("load Level1", "frames 0", "velocity Car -20", "collide CarBody", "collide CarTop", "screen",
-			"tap GUIController ContinueGame_Button", "frames 3", "screen",
+			"tap GUIController ContinueGame_Button", "answer yes", "frames 3", "screen",
 			"velocity Car 12.4", "collide CarBody", "velocity Car 0.4", "collide CarBody", "collide CarBody", "collide CarBody",
-			"velocity Car -0.6", "collide CarBody",
-			(Action)(() => game.Call(game.Type("AlleTro.Bridge"), "IncentivizedAdDisplayListener", "incentivized_result_incomplete", "check-point")),
-			"screen");
+			"velocity Car -0.6", "collide CarBody", "tap GUIController ContinueGame_Button", "answer no", "screen");
 		string sounds = string.Join(" ", output.Split('\n').Where(l => l == "Audio: play hit" || l == "Audio: play explosion").Select(l => l.Substring(12)));
 		Assert.Equal("hit hit explosion hit hit hit hit hit explosion", sounds);
 		string[] screens = Game.Screens(output);

@@ -24,13 +24,19 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void FreeCoinsVideoPausesAudioAndAddsTheCoins()
+	public void FreeCoinsVideoPausesAudioAndAddsTheCoinsOnceWatchedAndOfflineShowsNoVideo()
 	{
 		Game game = new Game().Save("CoinsEarned", 50);
-		string output = game.Run("tap CoinPurchasesManager PurchaseFreeCoins", "frames 2", "screen");
+		string output = game.Run("tap CoinPurchasesManager PurchaseFreeCoins", "frames 2", "screen", "answer yes", "screen",
+			"network off", "tap CoinPurchasesManager PurchaseFreeCoins", "frames 2", "screen");
 		Assert.Contains("Ad show: incentivized free-coins\nIncentivizedAdDisplayListener, state: show, tag: free-coins\nAudio: paused\n", output);
 		Assert.True(output.IndexOf("Audio: play purchase") < output.IndexOf("Audio: resumed"));
-		Assert.Contains("coinsLabelAndroid \"150\"", output);
+		string[] screens = Game.Screens(output);
+		Assert.Contains("coinsLabelAndroid \"50\"", screens[1]);
+		Assert.Contains("coinsLabelAndroid \"150\"", screens[2]);
+		Assert.Contains("Message: No videos available | ", screens[2]);
+		Assert.DoesNotContain("Ad show", screens[2]);
+		Assert.Contains("coinsLabelAndroid \"150\"", screens[3]);
 	}
 
 	[Fact]
@@ -116,16 +122,18 @@ public class StoreTests
 	[Fact]
 	public void SignInSyncsTheBestScoreWithTheLeaderboardBothWays()
 	{
-		Game game = new Game().Save("PlayerConnectionAttemps", 3).Save("BestScore", 100);
-		Func<long, string> signIn = score => game.Run(Do(() => game.Call(game.Get(game.Type("GooglePlayManager"), "instance"), "SubmitScoreById", "YOUR_LEADERBOARD_ID", score)),
-			"tap MainMenuManager ShowLeaderboards", "answer yes", "frames 3");
-		string output = signIn(500);
-		Assert.Contains("Score: 500\n", output);
-		Assert.Equal(1, Game.Count(output, "Leaderboard: submit"));
-		game.Save("GameCenterAuth", 0).Save("PlayerConnectionAttemps", 3);
-		output = signIn(300);
-		Assert.Contains("Score: 300\n", output);
-		Assert.Contains("Leaderboard: submit 500 to YOUR_LEADERBOARD_ID", output);
+		Game game = new Game().Save("BestScore", 500);
+		string board = Path.Combine(game.Data, "Leaderboard.txt");
+		File.WriteAllText(board, "YOUR_LEADERBOARD_ID\t900\n");
+		object best = null;
+		string output = game.Run(Do(() => best = game.Saved("BestScore")));
+		Assert.Contains("Score: 900\n", output);
+		Assert.Equal(900, best);
+		Assert.DoesNotContain("Leaderboard: submit", output);
+		File.WriteAllText(board, "YOUR_LEADERBOARD_ID\t300\n");
+		Assert.Contains("Leaderboard: submit 900 to YOUR_LEADERBOARD_ID", game.Run());
+		Assert.Equal("YOUR_LEADERBOARD_ID\t900\n", File.ReadAllText(board));
+		Assert.DoesNotContain("Leaderboard: submit", game.Run());
 	}
 
 	[Fact]

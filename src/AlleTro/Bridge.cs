@@ -202,6 +202,9 @@ namespace AlleTro
 					// No more games was displayed
 					OnShowMoreAppFailed();
 				}
+				else if (callback.Equals(HeyzapAds.NetworkCallback.CHARTBOOST_MOREAPPS_DISMISS)) {
+					OnProductViewDismissed();
+				}
 			});
 			
 			// Set the listener
