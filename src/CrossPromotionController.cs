@@ -163,9 +163,6 @@ public class CrossPromotionController : MonoBehaviour {
 				{
 					foreach (var item in results)
 					{
-						urlsCrossPromotion.Add(item.Get<string>("url"));
-						namesCrossPromotion.Add(item.Get<string>("title"));
-
 						// Each row overwrites this, so the last row's "time" sets the refresh
 						// interval.
 						SingletonManager.Instance.CheckTimeCrossPromotion = item.Get<float>("time");
@@ -173,12 +170,15 @@ public class CrossPromotionController : MonoBehaviour {
 						ParseFile file = item.Get<ParseFile>("icon");
 						WWW webResource = new WWW(file.Url.ToString());
 						yield return webResource;
-						// An icon that fails to download is skipped, so the icon list can end up
-						// shorter than the row count.
+						// An icon that fails to download is skipped with its link and name, so the
+						// lists stay paired but can end up shorter than the row count.
 						if(webResource.texture != null)
 						{
 							iconsCrossPromotion.Add(webResource.texture);
+							urlsCrossPromotion.Add(item.Get<string>("url"));
+							namesCrossPromotion.Add(item.Get<string>("title"));
 						}
+						webResource.Dispose();
 					}
 					//Check all three icons were downloaded
 					if(iconsCrossPromotion.Count == 3)

@@ -68,13 +68,13 @@ public class MainMenuManager : MonoBehaviour
 	public GameObject topBar_Purchase;
 	public GameObject topBar_No_Purchase;
 
-	bool twitterInstalled, facebookInstalled, googlePlusInstalled;
+	static bool twitterInstalled, facebookInstalled, googlePlusInstalled;
 
 	public GameObject restoreButton;
 
-	string facebookURL = "com.facebook.katana";
-	string twitterURL = "com.twitter.android";
-	string googlePlusURL = "com.google.android.apps.plus";
+	static string facebookURL = "com.facebook.katana";
+	static string twitterURL = "com.twitter.android";
+	static string googlePlusURL = "com.google.android.apps.plus";
 
     void Awake()
     {
@@ -676,7 +676,8 @@ public class MainMenuManager : MonoBehaviour
 
 	/// <summary>
 	/// This is static, so the install listener is registered and the package checks run once per
-	/// app process, not on each load of the menu scene.
+	/// app process, not on each load of the menu scene. The listener and the flags it sets are
+	/// static too, so every later menu reads the results.
 	/// </summary>
 	static bool SocialChecked;
 	public void EnableSocialNetworksButtons()
@@ -718,7 +719,7 @@ public class MainMenuManager : MonoBehaviour
 	/// <summary>
 	/// Results for package names other than the three checked here are ignored.
 	/// </summary>
-	void checkPackageInstalled(string packageName, bool result)
+	static void checkPackageInstalled(string packageName, bool result)
 	{
 		if (packageName == facebookURL)
 			facebookInstalled = result;

@@ -40,7 +40,7 @@ public class ShadowsDeactivatorByDevice : MonoBehaviour {
 		}
 		#if UNITY_ANDROID
 		if(!androidShadows){
-		light.shadows = LightShadows.None;
+		myLight.shadows = LightShadows.None;
 		return;
 		}
 		#endif

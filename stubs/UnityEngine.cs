@@ -208,11 +208,6 @@ namespace UnityEngine
 			get { return GetComponent<Collider>(); }
 		}
 
-		public Light light
-		{
-			get { return GetComponent<Light>(); }
-		}
-
 		public T GetComponent<T>() where T : Component
 		{
 			return gameObject.GetComponent<T>();
@@ -987,6 +982,11 @@ namespace UnityEngine
 				texture.LoadImage(bytes);
 				return texture;
 			}
+		}
+
+		// The player frees the request's native buffers; here the download is a task that holds none.
+		public void Dispose()
+		{
 		}
 	}
 

@@ -295,8 +295,11 @@ namespace AlleTro
 				GPScore score = target.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME,  GPCollectionType.GLOBAL);
 				if(score != null){
 					OnScoreLoaded.Invoke(result.isSuccess,(int)score.score);
+					return;
 				}
 			}
+			// No score of the player's on the board: a loaded score of 0.
+			OnScoreLoaded.Invoke(result.isSuccess, 0);
 
 		}
 
