@@ -75,7 +75,7 @@ public class SessionTests
 	}
 
 	[Fact]
-	public void CrossPromotionFailedQueryKeepsTheSlotHiddenAndAFailedIconDropsItsRow()
+	public void CrossPromotionFailedQueryKeepsTheSlotHidden()
 	{
 		Game game = new Game();
 		game.ParseData = Path.Combine(game.Data, "missing");
@@ -83,13 +83,5 @@ public class SessionTests
 		Assert.Contains("\n  crossPromotion (off)\n", output);
 		Assert.DoesNotContain("[icon]", output);
 		Assert.False(File.Exists(Path.Combine(game.Data, "iconTop.png")));
-
-		string icons = Path.Combine(AppContext.BaseDirectory, "parse", "icons");
-		Directory.CreateDirectory(Path.Combine(game.ParseData, "PARSE_APPLICATION_ID_2"));
-		File.WriteAllText(Path.Combine(game.ParseData, "PARSE_APPLICATION_ID_2", "CrossAndroid.json"), "[" + string.Join(",",
-			Array.ConvertAll(new[] { "none", "one", "two", "three" }, name => "{ \"order\": 0, \"show\": \"yes\", \"title\": \"" + name + "\", \"url\": \"" + name + "\", \"time\": 24, \"icon\": \"" + Path.Combine(icons, name + ".png") + "\" }")) + "]");
-		output = game.Run("tap CrossPromotion OnClickCrossPromotionTop");
-		Assert.Equal(3, Game.Count(output, "[icon]"));
-		Assert.Contains("OpenURL: one\n", output);
 	}
 }

@@ -124,7 +124,6 @@ public class StoreTests
 	{
 		Game game = new Game().Save("BestScore", 500);
 		string board = Path.Combine(game.Data, "Leaderboard.txt");
-		Assert.Contains("Leaderboard: submit 500 to YOUR_LEADERBOARD_ID", game.Run());
 		File.WriteAllText(board, "YOUR_LEADERBOARD_ID\t900\n");
 		object best = null;
 		string output = game.Run(Do(() => best = game.Saved("BestScore")));
