@@ -57,13 +57,13 @@ public class AppEventHandler : MonoBehaviour
 
 		isiOSorAndroid = (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) ? true : false;
 		
-		AlleTro.Bridge.addEventListener("ON_PRODUCT_PURCHASED");
-		AlleTro.Bridge.addEventListener("ON_PRODUCT_CONSUMED");
+		AlleTro.Bridge.addEventListener(AlleTro.Bridge.ProductPurchased);
+		AlleTro.Bridge.addEventListener(AlleTro.Bridge.ProductConsumed);
 
 		AlleTro.Bridge.OnProductConsumed += OnProductConsumed;
 		AlleTro.Bridge.OnTransactionComplete += OnTransactionComplete;
 
-		AlleTro.Bridge.addEventListener("ON_BILLING_SETUP_FINISHED");
+		AlleTro.Bridge.addEventListener(AlleTro.Bridge.BillingSetupFinished);
 		AlleTro.Bridge.OnBillingConnected += OnBillingConnected;
 		
 		AlleTro.Bridge.OnShowMoreAppFailed += OnMoreAppsClosed;
@@ -81,9 +81,9 @@ public class AppEventHandler : MonoBehaviour
 			AlleTro.Bridge.CancelAllLocalNotifications();
 			AlleTro.Bridge.ApplicationIconBadgeNumber(0);
 			
-			AlleTro.Bridge.startHeyzapAds("YOUR_HEYZAP_PUBLISHER_ID", "FLAG_NO_OPTIONS");
-			AlleTro.Bridge.setDisplayListenerHeyzapAds("InterstitialAdDisplayListener");
-			AlleTro.Bridge.setDisplayListenerHeyzapAds("IncentivizedAdDisplayListener");
+			AlleTro.Bridge.startHeyzapAds("YOUR_HEYZAP_PUBLISHER_ID", AlleTro.Bridge.FlagNoOptions);
+			AlleTro.Bridge.setDisplayListenerHeyzapAds(AlleTro.Bridge.InterstitialAdDisplayListenerHeyzap);
+			AlleTro.Bridge.setDisplayListenerHeyzapAds(AlleTro.Bridge.IncentivizedAdDisplayListenerHeyzap);
 			
 			AlleTro.Bridge.InterstitialAdDisplayListenerDelegate += InterstitialAdDisplayListener;
 			AlleTro.Bridge.IncentivizedAdDisplayListenerDelegate += IncentivizedAdDisplayListener;
@@ -98,13 +98,13 @@ public class AppEventHandler : MonoBehaviour
 	{
 		AlleTro.Bridge.EnableImmersiveMode();
 
-		AlleTro.Bridge.addEventListener("GAME_CENTER_PLAYER_AUTHENTICATED");
+		AlleTro.Bridge.addEventListener(AlleTro.Bridge.GameCenterPlayerAuthenticated);
 		AlleTro.Bridge.OnGameCenterAuth += OnGameCenterAuth;
 
-		AlleTro.Bridge.addEventListener("PLAYER_DISCONNECTED");
+		AlleTro.Bridge.addEventListener(AlleTro.Bridge.PlayerDisconnected);
 		AlleTro.Bridge.OnPlayerDisconnected += OnPlayerDisconnected;
 
-		AlleTro.Bridge.addEventListener("GAME_CENTER_LEADERBOARD_SCORE_LOADED");
+		AlleTro.Bridge.addEventListener(AlleTro.Bridge.GameCenterLeaderboardScoreLoaded);
 		AlleTro.Bridge.OnScoreLoaded += OnScoreLoaded;
 		
 		//If Player is already connected, only execute the GameCenterAuth event, dont init again.
@@ -380,15 +380,15 @@ public class AppEventHandler : MonoBehaviour
 		}
 		else
 		{			
-			if (error == "BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE") 
+			if (error == AlleTro.Bridge.BillingResponseResultBillingUnavailable) 
 			{
 				AlleTro.Message.Create("Purchase Failed", "In App Purchases are not enabled on this device.");
 			}
-			else if (error == "BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED")
+			else if (error == AlleTro.Bridge.BillingResponseResultItemAlreadyOwned)
 			{
 				AlleTro.Message.Create("Purchase Failed", "There is a purchase of this product in progress. Please connect the device to the network and restart the game.");		 
 			}
-			else if (error == "BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE" || error == "BILLING_RESPONSE_RESULT_DEVELOPER_ERROR" || error == "BILLING_RESPONSE_RESULT_ERROR" || error == "BILLING_RESPONSE_RESULT_ITEM_NOT_OWNED")
+			else if (error == AlleTro.Bridge.BillingResponseResultItemUnavailable || error == AlleTro.Bridge.BillingResponseResultDeveloperError || error == AlleTro.Bridge.BillingResponseResultError || error == AlleTro.Bridge.BillingResponseResultItemNotOwned)
 			{
 				AlleTro.Message.Create("Purchase Failed", "An error occurred while handling your purchase. Please try again later.");
 			}
@@ -413,7 +413,7 @@ public class AppEventHandler : MonoBehaviour
 					
 		if (isSuccess)
 		{			
-			AlleTro.Bridge.addEventListener("ON_RETRIEVE_PRODUC_FINISHED");
+			AlleTro.Bridge.addEventListener(AlleTro.Bridge.RetrieveProductFinished);
 			AlleTro.Bridge.OnRetrieveProductFinished += OnRetriveProductsFinised;
 			AlleTro.Bridge.RetrieveProducDetails();
 		}
@@ -535,15 +535,15 @@ public class AppEventHandler : MonoBehaviour
 		}
 		else
 		{
-			if (error == "BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE") 
+			if (error == AlleTro.Bridge.BillingResponseResultBillingUnavailable) 
 			{
 				AlleTro.Message.Create("Purchase Failed", "In App Purchases are not enabled on this device.");
 			}
-			else if (error == "BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED")
+			else if (error == AlleTro.Bridge.BillingResponseResultItemAlreadyOwned)
 			{
 				AlleTro.Message.Create("Purchase Failed", "There is a purchase of this product in progress. Please connect the device to the network and restart the game.");		 
 			}
-			else if (error == "BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE" || error == "BILLING_RESPONSE_RESULT_DEVELOPER_ERROR" || error == "BILLING_RESPONSE_RESULT_ERROR" || error == "BILLING_RESPONSE_RESULT_ITEM_NOT_OWNED")
+			else if (error == AlleTro.Bridge.BillingResponseResultItemUnavailable || error == AlleTro.Bridge.BillingResponseResultDeveloperError || error == AlleTro.Bridge.BillingResponseResultError || error == AlleTro.Bridge.BillingResponseResultItemNotOwned)
 			{
 				AlleTro.Message.Create("Purchase Failed", "An error occurred while handling your purchase. Please try again later.");
 			}

@@ -24,14 +24,14 @@ public class CarsPurchasesManager : MonoBehaviour {
 
 	public string GetPrice(int indexCar){
 		
-		//Change strings to match with in-app purchase id in iTunes Connect
+		//The ids in AppEventHandler must match the in-app purchase ids in iTunes Connect
 		switch (indexCar) {
 		case 1:
-			return Bridge.getProductLocalizedPrice ("com.rumbleracing.secondcar");
+			return Bridge.getProductLocalizedPrice (AppEventHandler.SecondCarId);
 		case 2:
-			return Bridge.getProductLocalizedPrice ("com.rumbleracing.thirdcar");
+			return Bridge.getProductLocalizedPrice (AppEventHandler.ThirdCarId);
 		case 3:
-			return Bridge.getProductLocalizedPrice ("com.rumbleracing.fourthcar");
+			return Bridge.getProductLocalizedPrice (AppEventHandler.FourthCarId);
 		default:
 			return "Buy";
 		}
@@ -45,16 +45,16 @@ public class CarsPurchasesManager : MonoBehaviour {
 
 			switch (indexCar) {
 			case -1://unlock all
-				Bridge.buyProduct ("com.rumbleracing.unlockall");
+				Bridge.buyProduct (AppEventHandler.UnLockAllId);
 				break;
 			case 1:
-				Bridge.buyProduct ("com.rumbleracing.secondcar");
+				Bridge.buyProduct (AppEventHandler.SecondCarId);
 				break;
 			case 2:
-				Bridge.buyProduct ("com.rumbleracing.thirdcar");
+				Bridge.buyProduct (AppEventHandler.ThirdCarId);
 				break;
 			case 3:
-				Bridge.buyProduct ("com.rumbleracing.fourthcar");
+				Bridge.buyProduct (AppEventHandler.FourthCarId);
 				break;	
 			}
 

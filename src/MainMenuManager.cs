@@ -683,7 +683,7 @@ public class MainMenuManager : MonoBehaviour
 	public void EnableSocialNetworksButtons()
 	{
 		if(!SocialChecked) {
-			Bridge.addEventListener("PACKAGE_INSTALLED");
+			Bridge.addEventListener(Bridge.PackageInstalled);
 		    Bridge.OnPackageInstalled += checkPackageInstalled;
 		}
 

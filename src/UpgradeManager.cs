@@ -129,7 +129,7 @@ public class UpgradeManager : MonoBehaviour {
 				// label shows "BUY" and a load is requested. On other platforms the label keeps
 				// whatever it had.
 				if(Bridge.IsStoreLoaded)
-					x2_Price.text = Bridge.getProductLocalizedPrice("com.rumbleracing.doublecoins");
+					x2_Price.text = Bridge.getProductLocalizedPrice(AppEventHandler.DoubleCoinsId);
 				else
 				{
 					x2_Price.text = "BUY";
