@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class AppEventHandler : MonoBehaviour
 {
@@ -42,9 +41,6 @@ public class AppEventHandler : MonoBehaviour
 	public static float totalTime = 0;
 	public static bool isiOSorAndroid = false;
 	
-	static Dictionary<string, int> rb;
-	static Dictionary<string, int> rc;
-	
 	public static Account account = Account.Wellanor;
 	private int maxConnectionAttemps = 3;
 
@@ -55,7 +51,7 @@ public class AppEventHandler : MonoBehaviour
 		InitAndroid();		
 		InitiOS();
 
-		isiOSorAndroid = (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) ? true : false;
+		isiOSorAndroid = Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer;
 		
 		AlleTro.Bridge.addEventListener(AlleTro.Bridge.ProductPurchased);
 		AlleTro.Bridge.addEventListener(AlleTro.Bridge.ProductConsumed);

@@ -19,7 +19,7 @@ public class BackModule : MonoBehaviour {
 	void GetFinalKnotPoint() {
 		//get the last knot in the first spline (assuming the line has only one spline, which should be the case)
 		
-		int lastKnot = (int)(line.splines[0].knots.Count - 1);
+		int lastKnot = line.splines[0].knots.Count - 1;
 		
 		finalKnotPos = line.splines[0].knots[lastKnot].p;
 		
